@@ -1,0 +1,19 @@
+using HarmonyLib;
+using MIROVIA.Dispatcher;
+
+
+namespace MIROVIA.Hook
+{
+    [HarmonyPatch(typeof(UIDramaBigTexture),"UpdateUI")]
+    class UIDramaBigTexturePacth
+    {
+        [HarmonyPostfix]
+        private static void Postfix(UIDramaBigTexture __instance)
+        {
+            
+            HTDispatcher.UIDramaBigTextureDispatcher(__instance);
+            
+        }
+    }
+
+}
