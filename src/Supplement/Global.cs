@@ -184,7 +184,7 @@ namespace MIROVIA
             foreach (var unit in g.world.unit.GetUnits(false))
             {
                 //不包括玩家 小区等级 性别
-                if(unit.data.unitData.propertyData.gradeID == gradeID && unit.data.unitData.propertyData.sex == sexType)
+                if(unit.data.unitData.propertyData.gradeID == gradeID && (sexType == UnitSexType.WorldUnitSex_None || unit.data.unitData.propertyData.sex == sexType))
                 {
                     units.Add(unit);
                 }

@@ -49,11 +49,11 @@ namespace MIROVIA.API
                     {
                         if (LR == "left")
                         {
-                            drama.data.unitLeft = units[Global.GetRandom().Next(0, units.Count)];
+                            drama.data.dramaData.unitLeft = units[Global.GetRandom().Next(0, units.Count)];
                         }
                         else
                         {
-                            drama.data.unitRight = units[Global.GetRandom().Next(0, units.Count)];
+                            drama.data.dramaData.unitRight = units[Global.GetRandom().Next(0, units.Count)];
                         }
                     }
                 }
@@ -317,7 +317,7 @@ namespace MIROVIA.API
             }
         }
 
-        internal static void RandomNPC(int upGrade, UnitSexType sexType)
+        internal static void RandomNPC(int upGrade, UnitSexType sexType = UnitSexType.None)
         {
             var grade = Global.GetRandom().Next(g.world.playerUnit.data.unitData.propertyData.gradeID - upGrade, g.world.playerUnit.data.unitData.propertyData.gradeID + upGrade);
             if (grade > 44)

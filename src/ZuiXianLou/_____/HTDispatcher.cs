@@ -403,7 +403,7 @@ namespace MIROVIA.Dispatcher
 
             if (values.Length == 5)
             {
-                HTAPI.ShowUnit(__instance, (ParentType)int.Parse(values[2]), (UnitType)int.Parse(values[3]));
+                HTAPI.ShowUnit(__instance, (ParentType)int.Parse(values[2]), (UnitType)int.Parse(values[3]), int.Parse(values[4]));
             }
             HTMain.Msg("ShowUnit翻译结束");
             return false;

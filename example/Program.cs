@@ -1,0 +1,11 @@
+// Starts the mod as the game does, then reads one command a line from standard input (see README).
+using System;
+
+Host.Build();
+Host.Start();
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+    try { Host.Run(line); }
+    catch (ArgumentException e) { Console.WriteLine(e.Message); }
+}

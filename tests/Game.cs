@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using MelonLoader;
+using MIROVIA;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MIROVIA.Tests
+{
+    /// <summary>A new game in its own game folder, the mod started by the host with an ini of ours.</summary>
+    static class Game
+    {
+        /// <summary>Writes the ini (lines given first win over the test defaults) into a new game folder.</summary>
+        public static void WriteIni(string ini)
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "mirovia-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "Mods"));
+            File.WriteAllText(Path.Combine(dir, "Mods", "PELVAVELConfig.ini"), ini);
+            MelonUtils.GameDirectory = dir;
+        }
+
+        /// <summary>Starts a new game (a new process as far as the mod knows) in the current game folder.</summary>
+        public static void Restart()
+        {
+            Global.ChildrenDatas = null;
+            Global.PlayerMsgs = null;
+            Global.AbortionUnits = null;
+            Global.IsOffTrains = false;
+            Global.UnitA = Global.UnitB = null;
+            Host.Build();
+            Host.Start();
+        }
+
+        public static void Start(string ini = "")
+        {
+            WriteIni(ini + "\n[OnOff]\nIsEnableChildren=true\nIsEnableTownMarketBuy=true\n[PR]\nPR=100\nTwinsPR=0\nFaceInherit=100\n[Logic]\nBrithMonth=2\nGrowUPMonth=3\n");
+            Restart();
+        }
+
+        public static WorldUnitBase Unit(string name) => Host.Unit(name);
+
+        public static string ID(string name) => Unit(name).data.unitData.unitID;
+    }
+}
