@@ -156,8 +156,8 @@ public static class Host
         var relations = Enum.GetValues<UnitRelationType>().Where(t => t is not (UnitRelationType.All or UnitRelationType.FamilyFateMate or UnitRelationType.RivalEnemy))
             .Select(t => (t, ids: data.relationData.GetAllRelation(t, true))).Where(r => r.ids.Count > 0)
             .Select(r => r.t + ":" + string.Join("/", r.ids.Select(id => Name(g.world.unit.GetUnit(id, true)) ?? id)));
-        Console.WriteLine("{0} {1} {2} 境界{3} {4} 关系[{5}] 气运[{6}] 道具[{7}] 颜值{8}", data.unitID, data.propertyData.GetName(), data.propertyData.sex,
+        Console.WriteLine("{0} {1} {2} 境界{3} {4} 关系[{5}] 气运[{6}] 道具[{7}] 颜值{8} 身形{9}", data.unitID, data.propertyData.GetName(), data.propertyData.sex,
             data.propertyData.gradeID, unit.isDie ? "已死" : "在世", string.Join(" ", relations),
-            string.Join(" ", unit.allLuck.Select(l => l.luckData.id)), string.Join(" ", data.propData.allProps.Select(p => p.propsID + "×" + p.propsCount)), data.propertyData.beauty);
+            string.Join(" ", unit.allLuck.Select(l => l.luckData.id)), string.Join(" ", data.propData.allProps.Select(p => p.propsID + "×" + p.propsCount)), data.propertyData.beauty, data.propertyData.modelData.body);
     }
 }

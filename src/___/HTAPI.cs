@@ -445,6 +445,7 @@ namespace MIROVIA.API
                             {
                                 drama.dramaData.unitRightName = childData.Property[Global.GetRandom().Next(0, childData.Property.Count)].GetName();
                             }
+                            drama.OpenUI();
                             return;
                         }
                     }
