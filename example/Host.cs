@@ -89,7 +89,7 @@ public static class Host
                 Console.WriteLine("已存档：" + SavePath);
                 break;
             case "drama":
-                var drama = Drama(Unit(words[1]), words[2]);
+                var drama = Drama(g.world.playerUnit, Unit(words[1]), words[2]);
                 Console.WriteLine("剧情左:{0} 右:{1} 玩家经验:{2}", Name(drama.data.dramaData.unitLeft), Name(drama.data.dramaData.unitRight), g.world.playerUnit.data.unitData.propertyData.exp);
                 break;
             case "bigtexture":
@@ -119,11 +119,11 @@ public static class Host
             Console.WriteLine("[月志] " + string.Join(" ", log.subIDs.Select(id => g.conf.roleLogLocal.GetItem(id)?.ch)));
     }
 
-    /// <summary>A drama with the player left and the unit right runs its function addExp_…</summary>
-    public static DramaFunction Drama(WorldUnitBase right, string function)
+    /// <summary>A drama with these units left and right runs its function addExp_…</summary>
+    public static DramaFunction Drama(WorldUnitBase left, WorldUnitBase right, string function)
     {
         var drama = new DramaFunction();
-        drama.data.dramaData.unitLeft = g.world.playerUnit;
+        drama.data.dramaData.unitLeft = left;
         drama.data.dramaData.unitRight = right;
         drama.AddExp(function.Split('_'));
         return drama;

@@ -181,7 +181,7 @@ namespace DataUnit
         public IntimUnitData GetIntimUnitData(bool isDie, bool isPlayer)
         {
             var intim = new IntimUnitData();
-            intim.enemyUnits.AddRange(g.world.unit.GetUnit(Keys(intimToUnit.Where(i => i.Value < 0)), true));
+            intim.enemyUnits.AddRange(intimToUnit.Where(i => i.Value < 0).Select(i => g.world.unit.GetUnit(i.Key, true)).Where(u => u != null));
             return intim;
         }
 
@@ -191,13 +191,6 @@ namespace DataUnit
         public float GetIntim(string unitID) => intimToUnit.TryGetValue(unitID, out var value) ? value : 0;
 
         public void ClearIntim(string unitID) => intimToUnit.Remove(unitID);
-
-        private static List<string> Keys(System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, float>> pairs)
-        {
-            var ids = new List<string>();
-            ids.AddRange(pairs.Select(p => p.Key));
-            return ids;
-        }
 
         public class IntimUnitData
         {

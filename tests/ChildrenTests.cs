@@ -102,7 +102,7 @@ namespace MIROVIA.Tests
         public void ChildOfAnotherWomanIsThePlayersPrivateChildWithAFairDress()
         {
             Game.Start("[PR]\nFaceInherit=0\n[Props]\nAbortionID=10002\n");
-            Host.Drama(Game.Unit("苏媚"), "addExp_Pregnant_0");
+            Host.Drama(g.world.playerUnit, Game.Unit("苏媚"), "addExp_Pregnant_0");
             Host.Run("month 5");
             var id = Data("李逍遥").relationData.childrenPrivate.Single();
             Assert.Empty(Data("李逍遥").relationData.children);

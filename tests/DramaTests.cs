@@ -11,16 +11,10 @@ namespace MIROVIA.Tests
     /// <summary>Drama functions through DramaFunction.AddExp, the big-texture video, the town market.</summary>
     public class DramaTests
     {
-        static DramaDynData Drama(string right, string function) => Host.Drama(Game.Unit(right), function).data.dramaData;
+        static DramaDynData Drama(string right, string function) => Drama("player", right, function);
 
-        static DramaDynData Drama(string left, string right, string function)
-        {
-            var drama = new DramaFunction();
-            drama.data.dramaData.unitLeft = Game.Unit(left);
-            drama.data.dramaData.unitRight = Game.Unit(right);
-            drama.AddExp(function.Split('_'));
-            return drama.data.dramaData;
-        }
+        static DramaDynData Drama(string left, string right, string function) =>
+            Host.Drama(Game.Unit(left), Game.Unit(right), function).data.dramaData;
 
         static string ID(WorldUnitBase unit) => unit?.data.unitData.unitID;
 
