@@ -39,7 +39,5 @@ namespace MIROVIA.Tests
         }
 
         public static WorldUnitBase Unit(string name) => Host.Unit(name);
-
-        public static string ID(string name) => Unit(name).data.unitData.unitID;
     }
 }
