@@ -116,7 +116,7 @@ public static class Host
         foreach (var letter in g.data.dataWorld.data.allLetter.Skip(letters))
             Console.WriteLine("[信件] {0} 寄来 {1}", letter.sendUnitName, letter.letterID);
         foreach (var log in g.data.dataWorld.data.monthLog.Skip(logs))
-            Console.WriteLine("[月志] " + string.Join(" ", log.subIDs.Select(id => g.conf.roleLogLocal.GetItem(id)?.ch)));
+            Console.WriteLine("[月志] " + string.Join(" ", log.subIDs.Select((id, i) => string.Format(g.conf.roleLogLocal.GetItem(id)?.ch ?? "", log.subValues[i]))));
     }
 
     /// <summary>A drama with these units left and right runs its function addExp_…</summary>

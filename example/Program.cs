@@ -8,4 +8,5 @@ while ((line = Console.ReadLine()) != null)
 {
     try { Host.Run(line); }
     catch (ArgumentException e) { Console.WriteLine(e.Message); }
+    catch (Exception e) when (e is IndexOutOfRangeException or FormatException) { Console.WriteLine("命令缺少参数或参数有误：" + line); }
 }

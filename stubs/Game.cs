@@ -182,9 +182,11 @@ public class DataUnitLog
             public int month;
             public System.Collections.Generic.List<int> mainIDs = new();
             public System.Collections.Generic.List<int> subIDs = new();
+            /// <summary>each sub log's values, which fill {0}, {1}… of its text</summary>
+            public System.Collections.Generic.List<string[]> subValues = new();
 
             public void AddLogMain(int id, string[] values, string[] units) => mainIDs.Add(id);
-            public void AddLogSub(int id, string[] values, string[] units) => subIDs.Add(id);
+            public void AddLogSub(int id, string[] values, string[] units) { subIDs.Add(id); subValues.Add(values ?? new string[0]); }
         }
     }
 }

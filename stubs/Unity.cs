@@ -102,9 +102,11 @@ namespace UnityEngine.Video
         public RenderTexture targetTexture;
         public VideoAudioOutputMode audioOutputMode;
         public float directAudioVolume = 1;
+        public AudioSource targetAudioSource;
         public bool isPlaying;
 
         public void SetDirectAudioVolume(ushort trackIndex, float volume) { directAudioVolume = volume; }
+        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { targetAudioSource = source; }
         public void Play() { isPlaying = true; }
     }
 }

@@ -132,13 +132,30 @@ namespace MIROVIA.Tests
             Game.Unit("林月如").CreateAction(new UnitActionLuckAdd(5011), false);
             Host.Run("month");
             Assert.Equal(new[] { "wife" }, Mothers);
-            var log = g.data.dataWorld.data.monthLog.Last();
-            Assert.Equal(Config.ChildrenDieMonthLogSubID, log.subIDs.Single());
-            Assert.Equal("李逍遥与赵灵儿的孩子没能保住。", g.conf.roleLogLocal.GetItem(Config.ChildrenDieMonthLogSubID).ch);
+            var logs = g.data.dataWorld.data.monthLog.TakeLast(2).ToArray();
+            Assert.All(logs, log => Assert.Equal(Config.ChildrenDieMonthLogSubID, log.subIDs.Single()));
+            Assert.Equal(new[] { new[] { "李逍遥", "赵灵儿" }, new[] { "李逍遥", "林月如" } }, logs.Select(log => log.subValues.Single()));
+            Assert.Equal("{0}与{1}的孩子没能保住。", g.conf.roleLogLocal.GetItem(Config.ChildrenDieMonthLogSubID).ch);
 
             Game.Unit("赵灵儿").Die();
             Host.Run("month");
             Assert.Empty(Global.ChildrenDatas);
+
+            Game.Start();
+            Host.Drama(Game.Unit("林月如"), g.world.playerUnit, "addExp_Pregnant_1");
+            Game.Unit("林月如").Die();
+            Host.Run("month");
+            Assert.Empty(Global.ChildrenDatas);
+        }
+
+        [Fact]
+        public void ChildOfTwoMothersGrowsUpWithTheFaceOfOne()
+        {
+            Game.Start("[PR]\nTwinsPR=100\nBGTwinsPR=100\n[Props]\nAbortionID=10002\n");
+            Host.Drama(Game.Unit("苏媚"), Game.Unit("赵灵儿"), "addExp_Pregnant_1");
+            Host.Run("month 5");
+            Assert.Equal(2, Data("赵灵儿").relationData.children.Count);
+            Assert.Equal(Data("苏媚").relationData.children, Data("赵灵儿").relationData.children);
         }
 
         [Fact]

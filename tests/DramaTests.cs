@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using DataUnit;
 using MelonLoader;
 using UnityEngine;
@@ -61,6 +62,35 @@ namespace MIROVIA.Tests
             Assert.Equal("wife", ID(Global.UnitA));
             Drama("酒剑仙", "addExp_AbRelation_1_12_2");
             Assert.Contains(ID(Global.UnitA), mothers);
+            Drama("阿奴", "addExp_AddRelation_right_10_30_0_0");
+            Drama("酒剑仙", "addExp_AbRelation_1_10");
+            Assert.Equal("anu", ID(Global.UnitA));
+        }
+
+        [Fact]
+        public void ParentFunctionsKeepToTheChildsStateAndEndWhenNoneFits()
+        {
+            Game.Start();
+            Host.Run("trains 赵灵儿");
+            Host.Run("month 2");
+            Host.Run("trains 林月如");
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.Equal("wife", ID(Drama("酒剑仙", "addExp_ShowUnit_2_2_0").unitRight));
+                Assert.Equal("lover", ID(Drama("酒剑仙", "addExp_ShowUnit_2_1_0").unitRight));
+            }
+            Drama("酒剑仙", "addExp_RandomChildren_1_55");
+            Assert.Null(g.ui.GetUI<UICustomDramaDyn>(UIType.DramaDyn));
+            Assert.True(Task.Run(() => Drama("酒剑仙", "addExp_RandomMother_1")).Wait(5000));
+            Assert.Equal("lover", ID(Global.UnitA));
+
+            Assert.True(Task.Run(() => Drama("酒剑仙", "addExp_RandomParent_0_1")).Wait(5000));
+            Assert.Null(Global.UnitB);
+
+            Game.Start("[Props]\nAbortionID=10002\n");
+            Drama("苏媚", "赵灵儿", "addExp_Pregnant_1");
+            Assert.True(Task.Run(() => Drama("酒剑仙", "addExp_RandomParent_1_1")).Wait(5000));
+            Assert.Null(Global.UnitB);
         }
 
         [Fact]
@@ -94,6 +124,10 @@ namespace MIROVIA.Tests
             Drama("苏媚", "addExp_Abortion_0_2");
             Drama("酒剑仙", "林月如", "addExp_Abortion_2_1");
             Assert.Empty(Global.ChildrenDatas);
+
+            Game.Start("[PR]\nPR=0\n");
+            Assert.True(Task.Run(() => Drama("赵灵儿", "addExp_Pregnant_0")).Wait(5000));
+            Assert.Single(Global.ChildrenDatas);
         }
 
         [Fact]
@@ -135,6 +169,9 @@ namespace MIROVIA.Tests
             Assert.Empty(Relation("苏媚").lover);
             Assert.Equal(30, Relation("李逍遥").GetIntim("sumei"));
 
+            Drama("林月如", "addExp_ClearRelation_left_0");
+            Assert.Equal(("wife", "player"), (Relation("李逍遥").married, Relation("赵灵儿").married));
+            Assert.DoesNotContain("lover", Relation("李逍遥").lover);
             Drama("赵灵儿", "addExp_ClearRelation_right_8");
             Assert.Equal(("", ""), (Relation("李逍遥").married, Relation("赵灵儿").married));
         }
@@ -167,7 +204,8 @@ namespace MIROVIA.Tests
         public void PlayVideoPlaysUnderTheHiddenBackgroundAndOtherBackgroundsStay()
         {
             Game.Start();
-            var ui = Host.BigTexture("PlayVideo_intro_640_360_1");
+            var ui = Host.BigTexture("addExp_IsOffTrains_1|PlayVideo_intro_640_360_1");
+            Assert.True(Global.IsOffTrains);
             Assert.False(ui.imgBG1.enabled);
             var video = ui.imgBG1.gameObject.transform.children.Single().gameObject;
             var player = video.GetComponent<VideoPlayer>();
@@ -175,6 +213,7 @@ namespace MIROVIA.Tests
             Assert.True(player.isPlaying && player.isLooping);
             Assert.Equal((640f, 360f), (video.GetComponent<RectTransform>().sizeDelta.x, video.GetComponent<RectTransform>().sizeDelta.y));
             Assert.Equal((g.sounds.volumeVocal, g.sounds.volumeVocal), (video.GetComponent<AudioSource>().volume, player.directAudioVolume));
+            Assert.Same(video.GetComponent<AudioSource>(), player.targetAudioSource);
 
             ui = Host.BigTexture("bg_mountain");
             Assert.True(ui.imgBG1.enabled);

@@ -24,6 +24,9 @@ namespace MIROVIA.Tests
             Assert.Empty(g.events.allEvents);
             MelonHandler.OnSceneWasLoaded(1, "World");
             Assert.Equal(new[] { "OneOpenUIEnd_MapMain", "SaveData", "WorldRunEnd" }, g.events.allEvents.Keys);
+            MelonHandler.OnSceneWasLoaded(0, "Title");
+            MelonHandler.OnSceneWasLoaded(1, "World");
+            Assert.All(g.events.allEvents.Values, calls => Assert.Single(calls));
         }
     }
 }

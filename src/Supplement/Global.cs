@@ -91,7 +91,7 @@ namespace MIROVIA
                 {
                     if(unit.data.unitData.unitID == g.world.playerUnit.data.unitData.unitID)
                     {
-                        units.Add(unit);
+                        units.Add(item);
                     }
                 }
             }
@@ -227,7 +227,9 @@ namespace MIROVIA
             ParentType parentType1 = ParentType.None;
             UnitType unitType1 = UnitType.None;
 
-            while(unitType1 != unitType && parentType1 != parentType)
+            if (GetParents(parentType, unitType).Count == 0)
+                return Unit;
+            while((unitType1 != unitType && unitType != UnitType.None) || parentType1 != parentType)
             {
                 int index = GetRandom().Next(0, ChildrenDatas.Count);
 
@@ -236,8 +238,8 @@ namespace MIROVIA
                 else
                     unitType1 = UnitType.Brith;
 
-                Unit = RandomNPC(parentType);
-                parentType1 = parentType;
+                Unit = g.world.unit.GetUnit(ChildrenDatas[index].Parent[GetRandom().Next(0, ChildrenDatas[index].Parent.Length)], true);
+                parentType1 = GetParentType(Unit);
             }
             return Unit;
         }
@@ -251,7 +253,7 @@ namespace MIROVIA
             WorldUnitBase worldUnit = null;
             ParentType parentType  = ParentType.None; ;
 
-            if (ChildrenDatas != null && ChildrenDatas.Count > 0)
+            if (ChildrenDatas != null && GetParents(type, UnitType.None).Count > 0)
             {
                 while (parentType != type)
                 {
@@ -277,6 +279,27 @@ namespace MIROVIA
                 }
             }
             return worldUnit;
+        }
+
+        /// <summary>
+        /// 子女数据中的父母
+        /// UnitType类型（None为全部） ParentType性别
+        /// </summary>
+        /// <returns></returns>
+        public static List<string> GetParents(ParentType parentType, UnitType unitType)
+        {
+            return ChildrenDatas.Where(data => unitType == UnitType.None || unitType == (data.BrithMonth <= 0 ? UnitType.Pregnant : UnitType.Brith))
+                .SelectMany(data => data.Parent).Distinct()
+                .Where(id => GetParentType(g.world.unit.GetUnit(id, true)) == parentType).ToList();
+        }
+
+        /// <summary>
+        /// 单位作为父母的性别
+        /// </summary>
+        /// <returns></returns>
+        private static ParentType GetParentType(WorldUnitBase unit)
+        {
+            return unit.data.unitData.propertyData.sex == UnitSexType.WorldUnitSex_Woman ? ParentType.Mother : ParentType.Father;
         }
 
         /// <summary>
@@ -358,7 +381,7 @@ namespace MIROVIA
         public static string GetUUID()
         {
             string s = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-            int max = s.Length - 1;
+            int max = s.Length;
             Il2CppSystem.Random random = new Il2CppSystem.Random(Il2CppSystem.Guid.NewGuid().GetHashCode());
             string value = string.Empty;
             for (int i = 0; i <= 5; i++)

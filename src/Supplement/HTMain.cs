@@ -13,6 +13,7 @@ namespace MIROVIA
     public class HTMain : MelonMod
     {
         private bool _isInitChildrenData = false;
+        private bool _isRegistered = false;
 
         public override void OnApplicationStart()
         {
@@ -33,8 +34,9 @@ namespace MIROVIA
         {
             try
             {
-                if (_isInitChildrenData)
+                if (_isInitChildrenData && !_isRegistered)
                 {
+                    _isRegistered = true;
                     Action readAction = this.ReadData;
                     Action saveAction = this.SaveData;
                     Action worldRunEnd = this.WorldRunEnd;
@@ -155,17 +157,12 @@ namespace MIROVIA
         /// <param name="subID"></param>
         public static void AddMonthLog(int mainID,int subID, WorldUnitBase npcUnit)
         {
-            ConfRoleLogLocalItem configroleLog = g.conf.roleLogLocal.GetItem(subID);
-
-            configroleLog.ch = configroleLog.ch.Replace("{0}", g.world.playerUnit.data.unitData.propertyData.GetName());
-
-            if (npcUnit != null)
-                configroleLog.ch = configroleLog.ch.Replace("{1}", npcUnit.data.unitData.propertyData.GetName());
+            string[] values = { g.world.playerUnit.data.unitData.propertyData.GetName(), npcUnit?.data.unitData.propertyData.GetName() };
 
             DataUnitLog.LogData.LogItemData log = new DataUnitLog.LogData.LogItemData();
             log.month = g.world.run.roundMonth;
             log.AddLogMain(mainID, null, null);
-            log.AddLogSub(subID, null, null);
+            log.AddLogSub(subID, values, null);
             g.data.dataWorld.data.monthLog.Add(log);
 
         }

@@ -114,7 +114,7 @@ namespace MIROVIA.API
             HTMain.Msg("给{0}添加{1}关系，关系对象:{2},是否双向{3}", unitA.data.unitData.propertyData.GetName(), type.ToString(), unitB.data.unitData.propertyData.GetName(), isTwoWay.ToString());
             if (isTwoWay)
             {
-                WorldInitNPCTool.SetRelationUnit(unitA, unitB, type, int.Parse(intim.ToString()));
+                WorldInitNPCTool.SetRelationUnit(unitA, unitB, type, (int)intim);
             }
             else
             {
@@ -258,6 +258,7 @@ namespace MIROVIA.API
             img1.texture = video.targetTexture;
 
             video.audioOutputMode = VideoAudioOutputMode.AudioSource;
+            video.SetTargetAudioSource(0, goAudioSource);
 
             goAudioSource.volume = Global.GameVolume;
             video.SetDirectAudioVolume(0, Global.GameVolume);
@@ -374,7 +375,7 @@ namespace MIROVIA.API
                 WorldUnitBase unitB = Global.RandomNPC(ParentType.Mother);
                 if (unitA != null && unitB != null)
                 {
-                    if (Global.ChildrenDatas != null && Global.ChildrenDatas.Count > 1)
+                    if (Global.ChildrenDatas != null && Global.GetParents(ParentType.Mother, UnitType.None).Count > 1)
                     {
                         while (unitA.GetHashCode() == unitB.GetHashCode())
                         {
@@ -394,7 +395,7 @@ namespace MIROVIA.API
             {
                 WorldUnitBase unitA = Global.RandomNPC(ParentType.Mother, type);
                 WorldUnitBase unitB = Global.RandomNPC(ParentType.Mother, type);
-                if (unitA != null && unitB != null)
+                if (unitA != null && unitB != null && Global.GetParents(ParentType.Mother, type).Count > 1)
                 {
                     while (unitA.GetHashCode() == unitB.GetHashCode())
                     {
@@ -414,11 +415,11 @@ namespace MIROVIA.API
                 WorldUnitBase unit = Global.RandomNPC(type);
                 if (!hasPlayer)
                 {
-                    if (unit.GetHashCode() == g.world.playerUnit.GetHashCode())
+                    if (unit != null && unit.GetHashCode() == g.world.playerUnit.GetHashCode())
                     {
-                        while (unit.GetHashCode() == g.world.playerUnit.GetHashCode())
+                        while (unit != null && unit.GetHashCode() == g.world.playerUnit.GetHashCode())
                         {
-                            unit = Global.RandomNPC(type);
+                            unit = Global.GetParents(type, UnitType.None).Count > 1 ? Global.RandomNPC(type) : null;
                         }
                     }
                 }
@@ -428,11 +429,11 @@ namespace MIROVIA.API
 
         internal static void RandomChildren(int left, int dramaID)
         {
-            if (Global.ChildrenDatas != null && Global.ChildrenDatas.Count > 0)
+            if (Global.ChildrenDatas != null && Global.ChildrenDatas.Count > 0 && Global.UnitB != null)
             {
                 foreach (ChildrenData childData in Global.ChildrenDatas)
                 {
-                    if (childData.Parent[0] == Global.UnitB.data.unitData.unitID || childData.Parent[1] == Global.UnitB.data.unitData.unitID)
+                    if ((childData.Parent[0] == Global.UnitB.data.unitData.unitID || childData.Parent[1] == Global.UnitB.data.unitData.unitID) && childData.Property != null)
                     {
                         UICustomDramaDyn drama = new UICustomDramaDyn(dramaID);
                         if (drama != null)
@@ -574,8 +575,11 @@ namespace MIROVIA.API
 
         private static void ClearMarried(WorldUnitBase unitA, WorldUnitBase unitB, bool isTwoWay = true)
         {
-            unitA.data.unitData.relationData.married = "";
-            if (isTwoWay)
+            if (unitA.data.unitData.relationData.married == unitB.data.unitData.unitID)
+            {
+                unitA.data.unitData.relationData.married = "";
+            }
+            if (isTwoWay && unitB.data.unitData.relationData.married == unitA.data.unitData.unitID)
             {
                 unitB.data.unitData.relationData.married = "";
             }

@@ -41,7 +41,7 @@ namespace MIROVIA.Logic
                         if (unitA.GetHashCode() == g.world.playerUnit.GetHashCode()
                          || unitB.GetHashCode() == g.world.playerUnit.GetHashCode())
                         {
-                            Global.PlayerMsgs.Add(new PlayerMsg(unitB, PlayerMsgType.Pregnant, g.world.run.roundMonth));
+                            Global.PlayerMsgs.Add(new PlayerMsg(unitB.GetHashCode() == g.world.playerUnit.GetHashCode() ? unitA : unitB, PlayerMsgType.Pregnant, g.world.run.roundMonth));
                         }
 
                         MelonLoader.MelonLogger.Msg("已怀孕：{0}，父母：{1}，{2}，时间：{3}年{4}月",
@@ -206,7 +206,7 @@ namespace MIROVIA.Logic
                     if(unit.data.unitData.propData.GetPropsNum(Config.AbortionID)>0 
                         && unit.GetHashCode()!=g.world.playerUnit.GetHashCode())
                     {
-                        for (int i = 0; i < Global.ChildrenDatas.Count; i++)
+                        for (int i = 0; i < Global.ChildrenDatas.Count && unit.data.unitData.propData.GetPropsNum(Config.AbortionID) > 0; i++)
                         {
                             if ((unit.data.unitData.unitID == Global.ChildrenDatas[i].Parent[0]
                              || unit.data.unitData.unitID == Global.ChildrenDatas[i].Parent[1])
@@ -362,7 +362,7 @@ namespace MIROVIA.Logic
                 return GetUnitState(g.world.unit.GetUnit(children.Parent[1], true));
             }
 
-            return UnitState.Nomal;
+            return GetUnitState(g.world.unit.GetUnit(children.Parent[0], true));
         }
         /// <summary>
         /// 获取对应单位状态
@@ -420,7 +420,7 @@ namespace MIROVIA.Logic
             ChildrenType childrenType = GetChildrenType();
             while (isPregnant && childrenType == ChildrenType.没有怀孕)
             {
-                childrenType = GetChildrenType();
+                childrenType = Config.PR != 0 ? GetChildrenType() : ChildrenType.一胎;
             }
             return childrenType;
         }

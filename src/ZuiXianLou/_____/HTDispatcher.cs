@@ -23,16 +23,18 @@ namespace MIROVIA.Dispatcher
         private static bool Dispatcher(object __instance, string value)
         {
             var functions = value.Split('|');
+            var result = true;
             foreach (var temp in functions)
             {
                 var values = temp.Split('_');
                 if(values[0] == "addExp")
                 {
-                    return Dispatcher(__instance, values[1], values);
+                    result = Dispatcher(__instance, values[1], values) && result;
+                    continue;
                 }
-                return Dispatcher(__instance, values[0], values);
+                result = Dispatcher(__instance, values[0], values) && result;
             }
-            return true;
+            return result;
         }
 
         private static bool Dispatcher(object __instance, string method, string[] param)
@@ -183,7 +185,7 @@ namespace MIROVIA.Dispatcher
                     useOne = false;
                 }
 
-                HTAPI.AddRelation(unit0, unit1, (UnitRelationType)int.Parse(values[3]), float.Parse(values[4]), int.Parse(values[5]), useOne);
+                HTAPI.AddRelation(unit0, unit1, (UnitRelationType)int.Parse(values[3]), float.Parse(values[4], System.Globalization.CultureInfo.InvariantCulture), int.Parse(values[5]), useOne);
             }
 
             HTMain.Msg("AddRelation翻译结束");

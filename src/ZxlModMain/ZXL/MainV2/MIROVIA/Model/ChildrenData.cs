@@ -214,11 +214,11 @@ namespace MIROVIA.Model
             }
             if (children.data.unitData.propertyData.sex == UnitSexType.男)
             {
-                this.SetChildrenDress(f,children);
+                this.SetChildrenDress(f ?? m,children);
             }
             else
             {
-                this.SetChildrenDress(m, children);
+                this.SetChildrenDress(m ?? f, children);
             }
         }
         /// <summary>
