@@ -68,7 +68,7 @@ namespace MIROVIA.Tests
         }
 
         [Fact]
-        public void ParentFunctionsKeepToTheChildsStateAndEndWhenNoneFits()
+        public async Task ParentFunctionsKeepToTheChildsStateAndEndWhenNoneFits()
         {
             Game.Start();
             Host.Run("trains 赵灵儿");
@@ -81,15 +81,15 @@ namespace MIROVIA.Tests
             }
             Drama("酒剑仙", "addExp_RandomChildren_1_55");
             Assert.Null(g.ui.GetUI<UICustomDramaDyn>(UIType.DramaDyn));
-            Assert.True(Task.Run(() => Drama("酒剑仙", "addExp_RandomMother_1")).Wait(5000));
+            Assert.True(await Game.Ends(() => Drama("酒剑仙", "addExp_RandomMother_1")));
             Assert.Equal("lover", ID(Global.UnitA));
 
-            Assert.True(Task.Run(() => Drama("酒剑仙", "addExp_RandomParent_0_1")).Wait(5000));
+            Assert.True(await Game.Ends(() => Drama("酒剑仙", "addExp_RandomParent_0_1")));
             Assert.Null(Global.UnitB);
 
             Game.Start("[Props]\nAbortionID=10002\n");
             Drama("苏媚", "赵灵儿", "addExp_Pregnant_1");
-            Assert.True(Task.Run(() => Drama("酒剑仙", "addExp_RandomParent_1_1")).Wait(5000));
+            Assert.True(await Game.Ends(() => Drama("酒剑仙", "addExp_RandomParent_1_1")));
             Assert.Null(Global.UnitB);
         }
 
@@ -111,7 +111,7 @@ namespace MIROVIA.Tests
         }
 
         [Fact]
-        public void PregnantAndAbortionFunctionsStartAndEndChildren()
+        public async Task PregnantAndAbortionFunctionsStartAndEndChildren()
         {
             Game.Start("[PR]\nPR=20\n[Props]\nAbortionID=10002\n");
             Drama("苏媚", "addExp_Pregnant_0");
@@ -126,7 +126,7 @@ namespace MIROVIA.Tests
             Assert.Empty(Global.ChildrenDatas);
 
             Game.Start("[PR]\nPR=0\n");
-            Assert.True(Task.Run(() => Drama("赵灵儿", "addExp_Pregnant_0")).Wait(5000));
+            Assert.True(await Game.Ends(() => Drama("赵灵儿", "addExp_Pregnant_0")));
             Assert.Single(Global.ChildrenDatas);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using MelonLoader;
 using MIROVIA;
 using Xunit;
@@ -39,5 +40,14 @@ namespace MIROVIA.Tests
         }
 
         public static WorldUnitBase Unit(string name) => Host.Unit(name);
+
+        /// <summary>Runs the action; false if it has not ended within five seconds (it hangs).</summary>
+        public static async Task<bool> Ends(Action action)
+        {
+            var task = Task.Run(action);
+            if (await Task.WhenAny(task, Task.Delay(5000)) != task) return false;
+            await task;
+            return true;
+        }
     }
 }
