@@ -5,7 +5,7 @@ using MIROVIA.Dispatcher;
 namespace MIROVIA.Hook
 {
     [HarmonyPatch(typeof(UIDramaBigTexture),"UpdateUI")]
-    class UIDramaBigTexturePacth
+    class UIDramaBigTexturePatch
     {
         [HarmonyPostfix]
         private static void Postfix(UIDramaBigTexture __instance)

@@ -6,7 +6,7 @@ namespace MIROVIA.Hook
 {
 
     [HarmonyPatch(typeof(DramaFunction), "AddExp")]
-    class DramaFunctionPacth
+    class DramaFunctionPatch
     {
         [HarmonyPrefix]
         private static bool Prefix(DramaFunction __instance,

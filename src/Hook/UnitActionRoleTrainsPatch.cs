@@ -5,7 +5,7 @@ using MIROVIA.Logic;
 namespace MIROVIA.Hook
 {
     [HarmonyPatch(typeof(UnitActionRoleTrains),"OnEnd")]
-    class UnitActionRoleTrainsPacth
+    class UnitActionRoleTrainsPatch
     {
         [HarmonyPostfix]
         private static void Postfix(UnitActionRoleTrains __instance)

@@ -18,7 +18,7 @@ namespace MIROVIA.Hook
         }
     }
     [HarmonyPatch(typeof(UnitActionFeedback1031),"OnCreate")]
-    class UnitActionFeedback1031Pacth
+    class UnitActionFeedback1031Patch
     {
         [HarmonyPostfix]
         private static void Postfix(UnitActionFeedback1031 __instance)
