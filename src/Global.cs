@@ -223,25 +223,25 @@ namespace MIROVIA
         /// <returns></returns>
         public static WorldUnitBase RandomNPC(ParentType parentType, UnitType unitType)
         {
-            WorldUnitBase Unit = null;
-            ParentType parentType1 = ParentType.None;
-            UnitType unitType1 = UnitType.None;
+            WorldUnitBase unit = null;
+            ParentType pickedParentType = ParentType.None;
+            UnitType pickedUnitType = UnitType.None;
 
             if (GetParents(parentType, unitType).Count == 0)
-                return Unit;
-            while((unitType1 != unitType && unitType != UnitType.None) || parentType1 != parentType)
+                return unit;
+            while((pickedUnitType != unitType && unitType != UnitType.None) || pickedParentType != parentType)
             {
                 int index = GetRandom().Next(0, ChildrenDatas.Count);
 
                 if (ChildrenDatas[index].BrithMonth <= 0)
-                    unitType1 = UnitType.Pregnant;
+                    pickedUnitType = UnitType.Pregnant;
                 else
-                    unitType1 = UnitType.Brith;
+                    pickedUnitType = UnitType.Brith;
 
-                Unit = g.world.unit.GetUnit(ChildrenDatas[index].Parent[GetRandom().Next(0, ChildrenDatas[index].Parent.Length)], true);
-                parentType1 = GetParentType(Unit);
+                unit = g.world.unit.GetUnit(ChildrenDatas[index].Parent[GetRandom().Next(0, ChildrenDatas[index].Parent.Length)], true);
+                pickedParentType = GetParentType(unit);
             }
-            return Unit;
+            return unit;
         }
 
         /// <summary>
@@ -309,27 +309,27 @@ namespace MIROVIA
         /// <returns></returns>
         public static WorldUnitBase RandomChildrenParent(bool hasPlayer)
         {
-            WorldUnitBase Unit = null;
+            WorldUnitBase unit = null;
 
             var data = ChildrenDatas[GetRandom().Next(0, ChildrenDatas.Count)];
 
             if (hasPlayer)
             {
-                Unit = g.world.unit.GetUnit(data.Parent[GetRandom().Next(0, data.Parent.Length)], true);
+                unit = g.world.unit.GetUnit(data.Parent[GetRandom().Next(0, data.Parent.Length)], true);
             }
             else
             {
-                bool flag = true;
-                while (flag)
+                bool isPlayer = true;
+                while (isPlayer)
                 {
-                    Unit = g.world.unit.GetUnit(data.Parent[GetRandom().Next(0, data.Parent.Length)], true);
-                    if (Unit.GetHashCode() != g.world.playerUnit.GetHashCode())
+                    unit = g.world.unit.GetUnit(data.Parent[GetRandom().Next(0, data.Parent.Length)], true);
+                    if (unit.GetHashCode() != g.world.playerUnit.GetHashCode())
                     {
-                        flag = false;
+                        isPlayer = false;
                     }
                 }
             }
-            return Unit;
+            return unit;
         }
 
         /// <summary>

@@ -118,20 +118,20 @@ namespace MIROVIA
         /// </summary>
         public static void AddLetter(WorldUnitBase unit, int id)
         {
-            bool HasTip = false;
+            bool hasTip = false;
             string uuid = Global.GetUUID();
 
             foreach (var item in g.data.dataWorld.data.newTip.allNewTip)
             {
                 if(item.Key == "Email")
                 {
-                    HasTip = true;
+                    hasTip = true;
                     g.data.dataWorld.data.newTip.allNewTip["Email"].openNewTip.Add(uuid);
                     break;
                 }
             }
 
-            if (HasTip == false)
+            if (hasTip == false)
             {
                 DataWorld.World.NewTipData.GroupData groupData = new DataWorld.World.NewTipData.GroupData();
                 groupData.openNewTip = new Il2CppSystem.Collections.Generic.List<string>();

@@ -7,9 +7,9 @@ namespace MIROVIA.Dispatcher
     class HTDispatcher
     {
 
-        internal static bool DramaFunctionDispatcher(DramaFunction __instance, Il2CppStringArray __0)
+        internal static bool DramaFunctionDispatcher(DramaFunction __instance, Il2CppStringArray values)
         {
-            return Dispatcher(__instance, String.Join("_", __0));
+            return Dispatcher(__instance, String.Join("_", values));
         }
 
         internal static void UIDramaBigTextureDispatcher(UIDramaBigTexture __instance)
@@ -353,8 +353,8 @@ namespace MIROVIA.Dispatcher
                 HTMain.Msg("我是PlayVideo翻译器...参数数量：{0}", values.Length - 1);
             }
 
-            var df = __instance as UIDramaBigTexture;
-            if (df != null)
+            var bigTexture = __instance as UIDramaBigTexture;
+            if (bigTexture != null)
             {
                 var sound = true;
                 if(int.Parse(values[4]) == 0)
@@ -362,7 +362,7 @@ namespace MIROVIA.Dispatcher
                     sound = false;
                 }
 
-                HTAPI.PlayVideo(df,values[1], int.Parse(values[2]), int.Parse(values[3]), sound);
+                HTAPI.PlayVideo(bigTexture,values[1], int.Parse(values[2]), int.Parse(values[3]), sound);
             }
             return false;
         }

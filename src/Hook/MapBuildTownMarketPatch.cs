@@ -13,7 +13,7 @@ namespace MIROVIA.Hook
             if (Config.IsEnableChildren && Config.IsEnableTownMarketBuy)
             {
 
-                var porps = new Il2CppSystem.Collections.Generic.List<ConfTownMarketItemItem>();
+                var props = new Il2CppSystem.Collections.Generic.List<ConfTownMarketItemItem>();
 
                 foreach (var contraceptiveID in Config.ContraceptiveID.Split(','))
                 {
@@ -21,29 +21,29 @@ namespace MIROVIA.Hook
                     var item = g.conf.townMarketItem.GetItem(int.Parse(contraceptiveID));
                     if (item is not null)
                     {
-                        porps.Add(item);
+                        props.Add(item);
                     }
                 }
 
                 var abortionItem = g.conf.townMarketItem.GetItem(Config.AbortionID);
                 if (abortionItem is not null)
                 {
-                    porps.Add(abortionItem);
+                    props.Add(abortionItem);
                 }
 
                 if (__instance.town.buildTownData.isMainTown)
                 {
-                    foreach (var porp in porps)
+                    foreach (var prop in props)
                     {
-                        if (__instance.town.buildData.level == int.Parse(porp.level))
+                        if (__instance.town.buildData.level == int.Parse(prop.level))
                         {
                             
-                            if (!IsHaveProp(__instance.data.props, porp.id))
+                            if (!IsHaveProp(__instance.data.props, prop.id))
                             {
-                                __instance.data.props.Add(porp.id);
-                                if (!__instance.data.playerPropsCount.ContainsKey(porp.id))
+                                __instance.data.props.Add(prop.id);
+                                if (!__instance.data.playerPropsCount.ContainsKey(prop.id))
                                 {
-                                    __instance.data.playerPropsCount.Add(porp.id, Global.GetRandom().Next(porp.amountMin, porp.amountMax + 1));
+                                    __instance.data.playerPropsCount.Add(prop.id, Global.GetRandom().Next(prop.amountMin, prop.amountMax + 1));
                                 }
                             }
                         }
@@ -52,11 +52,11 @@ namespace MIROVIA.Hook
             }
         }
 
-        private static bool IsHaveProp(Il2CppSystem.Collections.Generic.List<int> porps,int id)
+        private static bool IsHaveProp(Il2CppSystem.Collections.Generic.List<int> props,int id)
         {
-            foreach(var porp in porps)
+            foreach(var prop in props)
             {
-                if (porp == id)
+                if (prop == id)
                 {
                     return true;
                 }

@@ -17,9 +17,9 @@ namespace MIROVIA.Logic
             propsData = CheckEquipProps(unitA);
             propsData = propsData is null ? CheckEquipProps(unitB) : propsData;
 
-            if (IsPregnant(propsData) || isPregnant)
+            if (CanConceive(propsData) || isPregnant)
             {
-                if(IsPregnant(unitB) || isPregnant)
+                if(CanConceive(unitB) || isPregnant)
                 {
                     ChildrenType childrenType = isPregnant ? GetChildrenType(true) : GetChildrenType();
                   
@@ -238,7 +238,7 @@ namespace MIROVIA.Logic
             {
                 foreach(var children in Global.ChildrenDatas)
                 {
-                    children.WroldRunEnd();
+                    children.WorldRunEnd();
                 }
             }
             if (Global.PlayerMsgs != null)
@@ -451,7 +451,7 @@ namespace MIROVIA.Logic
 
         }
 
-        private static bool IsPregnant(WorldUnitBase unitB)
+        private static bool CanConceive(WorldUnitBase unitB)
         {
             if(Global.ChildrenDatas!=null && Global.ChildrenDatas.Count > 0)
             {
@@ -467,7 +467,7 @@ namespace MIROVIA.Logic
 
             return true;
         }
-        private static bool IsPregnant(DataProps.PropsData prop)
+        private static bool CanConceive(DataProps.PropsData prop)
         {
             if (prop is not null)
             {

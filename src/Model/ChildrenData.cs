@@ -85,8 +85,8 @@ namespace MIROVIA.Model
             if (this.Property == null)
                 return;
             WorldUnitBase unitPlayer = null;
-            WorldUnitBase unitH = null;
-            WorldUnitBase unitC = null;
+            WorldUnitBase unitMate = null;
+            WorldUnitBase unitHeroes = null;
             var unitA = g.world.unit.GetUnit(this.Parent[0],true);
             var unitB = g.world.unit.GetUnit(this.Parent[1],true);
             if(unitA.GetHashCode() == g.world.playerUnit.GetHashCode())
@@ -95,7 +95,7 @@ namespace MIROVIA.Model
                 if (unitPlayer.data.unitData.relationData.married == unitB.data.unitData.unitID
                 || unitPlayer.data.unitData.relationData.lover.Contains(unitB.data.unitData.unitID))
                 {
-                    unitH = unitB;
+                    unitMate = unitB;
                 }
             }
             else if(unitB.GetHashCode() == g.world.playerUnit.GetHashCode())
@@ -104,7 +104,7 @@ namespace MIROVIA.Model
                 if (unitPlayer.data.unitData.relationData.married == unitA.data.unitData.unitID
                 || unitPlayer.data.unitData.relationData.lover.Contains(unitA.data.unitData.unitID))
                 {
-                    unitH = unitA;
+                    unitMate = unitA;
                 }
             }
             for (int i = 0; i < this.Property.Count; i++)
@@ -117,29 +117,29 @@ namespace MIROVIA.Model
                 g.world.unit.AddUnit(this.Property[i].UnitInfo);
                 if(unitA.data.unitData.heart.IsHeroes())
                 {
-                    unitC = unitA;
+                    unitHeroes = unitA;
                 }
                 else if(unitB.data.unitData.heart.IsHeroes())
                 {
-                    unitC = unitB;
+                    unitHeroes = unitB;
                 }
                 var childrenUnit = g.world.unit.GetUnit(this.Property[i].UnitInfo.unitID,true);
-                if(unitC != null)
+                if(unitHeroes != null)
                 {
-                    childrenUnit.data.unitData.heart.InitHeart(unitC,null,0,0);
-                    childrenUnit.data.unitData.heart.InitSkillHeart(unitC);
-                    childrenUnit.data.unitData.heart.InitHeroesLevel(unitC);
+                    childrenUnit.data.unitData.heart.InitHeart(unitHeroes,null,0,0);
+                    childrenUnit.data.unitData.heart.InitSkillHeart(unitHeroes);
+                    childrenUnit.data.unitData.heart.InitHeroesLevel(unitHeroes);
                     childrenUnit.data.unitData.heart.state = DataUnit.TaoistHeart.HeartState.修行中;
                 }
                 childrenUnit.data.unitData.propData.AddProps(10001, Config.StartMoney, "");
                 if(unitPlayer != null)
                 {
-                    if(unitH != null)
+                    if(unitMate != null)
                     {
                         unitPlayer.data.unitData.relationData.children.Add(this.Property[i].UnitInfo.unitID);
                         unitPlayer.data.unitData.relationData.intimToUnit.Add(this.Property[i].UnitInfo.unitID, 300);
-                        unitH.data.unitData.relationData.children.Add(this.Property[i].UnitInfo.unitID);
-                        unitH.data.unitData.relationData.intimToUnit.Add(this.Property[i].UnitInfo.unitID, 300);
+                        unitMate.data.unitData.relationData.children.Add(this.Property[i].UnitInfo.unitID);
+                        unitMate.data.unitData.relationData.intimToUnit.Add(this.Property[i].UnitInfo.unitID, 300);
                     }
                     else
                     {
@@ -178,7 +178,7 @@ namespace MIROVIA.Model
         /// <summary>
         /// 月年度结束
         /// </summary>
-        public void WroldRunEnd()
+        public void WorldRunEnd()
         {
             if (this.Property == null)
                 return;
@@ -192,33 +192,33 @@ namespace MIROVIA.Model
         /// </summary>
         private void SetChildrenDress(string[] parent, WorldUnitBase children)
         {
-            WorldUnitBase f = null;
-            WorldUnitBase m = null;
+            WorldUnitBase father = null;
+            WorldUnitBase mother = null;
             var unitA = g.world.unit.GetUnit(parent[0], true);
             var unitB = g.world.unit.GetUnit(parent[1], true);
             if (unitA.data.unitData.propertyData.sex == UnitSexType.男)
             {
-                f = unitA;
+                father = unitA;
             }
             if (unitB.data.unitData.propertyData.sex == UnitSexType.男)
             {
-                f = unitB;
+                father = unitB;
             }
             if (unitA.data.unitData.propertyData.sex == UnitSexType.女)
             {
-                m = unitA;
+                mother = unitA;
             }
             if (unitB.data.unitData.propertyData.sex == UnitSexType.女)
             {
-                m = unitB;
+                mother = unitB;
             }
             if (children.data.unitData.propertyData.sex == UnitSexType.男)
             {
-                this.SetChildrenDress(f ?? m,children);
+                this.SetChildrenDress(father ?? mother,children);
             }
             else
             {
-                this.SetChildrenDress(m ?? f, children);
+                this.SetChildrenDress(mother ?? father, children);
             }
         }
         /// <summary>
@@ -259,12 +259,12 @@ namespace MIROVIA.Model
         }
         private ConfRoleDress.DressData RandomRoleDress(UnitSexType sexType,int beauty)
         {
-            int b = 0;
+            int dressBeauty = 0;
             ConfRoleDress.DressData dress = null;
-            while (b <= beauty)
+            while (dressBeauty <= beauty)
             {
                 dress = g.conf.roleDress.RandomDress((int)sexType, false, 1, false);
-                b = g.conf.roleDress.GetBeautyValue(dress.modelData);
+                dressBeauty = g.conf.roleDress.GetBeautyValue(dress.modelData);
             }
             return dress;
         }
