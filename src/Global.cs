@@ -251,7 +251,7 @@ namespace MIROVIA
         public static WorldUnitBase RandomNPC(ParentType type)
         {
             WorldUnitBase worldUnit = null;
-            ParentType parentType  = ParentType.None; ;
+            ParentType parentType  = ParentType.None;
 
             if (ChildrenDatas != null && GetParents(type, UnitType.None).Count > 0)
             {
@@ -361,8 +361,7 @@ namespace MIROVIA
         public static UnhollowerBaseLib.Il2CppStructArray<int> GetRandomHobby()
         {
             var hobby = g.conf.roleCreateHobby.RandomItem(3);
-            int[] h = new int[] { hobby[0].id, hobby[1].id, hobby[2].id };
-            return h;
+            return new int[] { hobby[0].id, hobby[1].id, hobby[2].id };
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace MIROVIA
                 if (g.data.obj.ContainsKey("PELVAVEL", "ChildrenData"))
                 {
                     //读数据
-                    Global.ChildrenDatas = JsonConvert.DeserializeObject<List<Model.ChildrenData>>(g.data.obj.GetString("PELVAVEL", "ChildrenData"));
+                    Global.ChildrenDatas = JsonConvert.DeserializeObject<List<ChildrenData>>(g.data.obj.GetString("PELVAVEL", "ChildrenData"));
 
                     if (Global.ChildrenDatas != null)
                     {
@@ -106,11 +106,11 @@ namespace MIROVIA
         /// </summary>
         private void WorldRunEnd()
         {
-            MIROVIA.Logic.HTLogic.CheckProps();
-            MIROVIA.Logic.HTLogic.CheckChildrenDie();
-            MIROVIA.Logic.HTLogic.BrithLogic();
-            MIROVIA.Logic.HTLogic.CheckChildrenMature();
-            MIROVIA.Logic.HTLogic.PlayerMsg();
+            HTLogic.CheckProps();
+            HTLogic.CheckChildrenDie();
+            HTLogic.BrithLogic();
+            HTLogic.CheckChildrenMature();
+            HTLogic.PlayerMsg();
         }
 
         /// <summary>

@@ -92,11 +92,6 @@ namespace MIROVIA.API
 
         internal static void SeizeUnit(WorldUnitBase unitA, WorldUnitBase unitB)
         {
-            var id = unitA.data.unitData.unitID;
-            var names = unitA.data.unitData.propertyData.name;
-            var inTrait = unitA.data.unitData.propertyData.inTrait;
-            var outTrait1 = unitA.data.unitData.propertyData.outTrait1;
-            var outTrait2 = unitA.data.unitData.propertyData.outTrait2;
             KillUnit(unitB);
         }
 
@@ -345,7 +340,6 @@ namespace MIROVIA.API
 
         internal static void AbRelation(int isPlayer, UnitRelationType relationType, UnitSexType sexType = UnitSexType.None)
         {
-            Global.UnitA = null;
             Global.UnitA = Global.GetPlayerRelation(relationType, sexType);
             if (Global.UnitA != null)
             {

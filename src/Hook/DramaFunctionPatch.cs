@@ -12,7 +12,7 @@ namespace MIROVIA.Hook
         private static bool Prefix(DramaFunction __instance,
             Il2CppStringArray __0)
         {
-            return __0.Count <= 2 ? true : HTDispatcher.DramaFunctionDispatcher(__instance, __0);
+            return __0.Count <= 2 || HTDispatcher.DramaFunctionDispatcher(__instance, __0);
         }
     }
 }

@@ -23,8 +23,7 @@ namespace MIROVIA.Hook
         [HarmonyPostfix]
         private static void Postfix(UnitActionFeedback1031 __instance)
         {
-            var actionID = __instance.state;
-            if (actionID == 1 && Config.IsEnableChildren)
+            if (__instance.state == 1 && Config.IsEnableChildren)
             {
                 if (Config.IsEnableNPCTrains)
                 {

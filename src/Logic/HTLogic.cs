@@ -13,9 +13,7 @@ namespace MIROVIA.Logic
         /// <param name="isPregnant">直接怀孕</param>
         internal static void PregnantLogic(WorldUnitBase unitA,WorldUnitBase unitB,bool isPregnant = false)
         {
-            DataProps.PropsData propsData;
-            propsData = CheckEquipProps(unitA);
-            propsData = propsData is null ? CheckEquipProps(unitB) : propsData;
+            var propsData = CheckEquipProps(unitA) ?? CheckEquipProps(unitB);
 
             if (CanConceive(propsData) || isPregnant)
             {
