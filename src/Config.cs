@@ -35,7 +35,7 @@ namespace MIROVIA
         public static bool IsShowLoverBrithTips { get; set; }
 
         /// <summary>
-        /// 静海外出买肉
+        /// 主城坊市出售避子药与堕胎药
         /// </summary>
         public static bool IsEnableTownMarketBuy { get; set; }
 
@@ -50,12 +50,12 @@ namespace MIROVIA
         public static int TwinsPR { get; set; }
 
         /// <summary>
-        /// 百合双生概率
+        /// 龙凤胎概率
         /// </summary>
         public static int BGTwinsPR { get; set; }
 
         /// <summary>
-        /// 寻根概率
+        /// 长相遗传概率
         /// </summary>
         public static int FaceInherit { get; set; }
 
@@ -70,7 +70,7 @@ namespace MIROVIA
         public static int GrowUPMonth { get; set; }
 
         /// <summary>
-        /// 子女好感度示例数值
+        /// 子女对玩家的好感度
         /// </summary>
         public static float IntimToPlayer { get; set; }
 
@@ -105,22 +105,22 @@ namespace MIROVIA
         public static int StartMoney { get; set; }
 
         /// <summary>
-        /// 提示已婚妻子怀孕日志
+        /// 提示已婚妻子怀孕剧情ID
         /// </summary>
         public static int MarriedPregnantTipsID { get; set; }
 
         /// <summary>
-        /// 提示已婚妻子分娩日志
+        /// 提示已婚妻子分娩剧情ID
         /// </summary>
         public static int MarriedBrithTipsID { get; set; }
 
         /// <summary>
-        /// 提示情人妻子怀孕日志
+        /// 提示情人怀孕剧情ID
         /// </summary>
         public static int LoverPregnantTipsID { get; set; }
 
         /// <summary>
-        /// 提示情人妻子分娩日志
+        /// 提示情人分娩剧情ID
         /// </summary>
         public static int LoverBrithTipsID { get; set; }
 
@@ -135,12 +135,12 @@ namespace MIROVIA
         public static int BrithTipsID { get; set; }
 
         /// <summary>
-        /// 夭折教学Main
+        /// 孩子夭折月志主ID
         /// </summary>
         public static int ChildrenDieMonthLogID { get; set; }
 
         /// <summary>
-        /// 夭折教学ID
+        /// 孩子夭折月志子ID
         /// </summary>
         public static int ChildrenDieMonthLogSubID { get; set; }
 

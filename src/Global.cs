@@ -9,9 +9,7 @@ namespace MIROVIA
     class Global
     {
         /// <summary>
-        /// 5.0+ new Scene steam 
-        /// false = 静海郡
-        /// true = 城市
+        /// 跳过下一次双修反馈
         /// </summary>
         public static bool IsOffTrains { get; set; }
 
@@ -36,18 +34,17 @@ namespace MIROVIA
         public static float GameVolume => g.sounds.volumeVocal;
 
         /// <summary>
-        /// 妊娠记录
+        /// 剧情函数选出的单位A
         /// </summary>
         public static WorldUnitBase UnitA { get; set; } 
 
         /// <summary>
-        /// 分娩记录
+        /// 剧情函数选出的单位B
         /// </summary>
         public static WorldUnitBase UnitB { get; set; }
 
         /// <summary>
-        /// 观察遗传概率
-        /// 基于游戏范围 0--60
+        /// 按遗传概率决定是否继承父母的一处长相
         /// </summary>
         /// <returns></returns>
         public static bool IsFaceInherit()
@@ -183,7 +180,7 @@ namespace MIROVIA
             List<WorldUnitBase> units = new List<WorldUnitBase>();
             foreach (var unit in g.world.unit.GetUnits(false))
             {
-                //不包括玩家 小区等级 性别
+                //不包括玩家 境界 性别
                 if(unit.data.unitData.propertyData.gradeID == gradeID && (sexType == UnitSexType.WorldUnitSex_None || unit.data.unitData.propertyData.sex == sexType))
                 {
                     units.Add(unit);
@@ -196,7 +193,7 @@ namespace MIROVIA
 
         /// <summary>
         /// List<WorldUnitBase>
-        /// 小区等级 性别
+        /// 境界 性别
         /// </summary>
         /// <param name="gradeID"></param>
         /// <param name="sexType"></param>
@@ -333,7 +330,7 @@ namespace MIROVIA
         }
 
         /// <summary>
-        /// 配置表获得性别
+        /// 随机性别
         /// </summary>
         /// <returns></returns>
         public static UnitSexType GetRandomSex()
