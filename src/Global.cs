@@ -259,14 +259,7 @@ namespace MIROVIA
                     for (int i = 0; i < data.Parent.Length; i++)
                     {
                         worldUnit = g.world.unit.GetUnit(data.Parent[i], true);
-                        if (worldUnit.data.unitData.propertyData.sex == UnitSexType.WorldUnitSex_Woman)
-                        {
-                            parentType = ParentType.Mother;
-                        }
-                        else
-                        {
-                            parentType = ParentType.Father;
-                        }
+                        parentType = GetParentType(worldUnit);
 
                         if (parentType == type)
                         {
